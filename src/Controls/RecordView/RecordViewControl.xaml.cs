@@ -1,0 +1,70 @@
+using PasswordManager.Data;
+using PasswordManager.Windows;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace PasswordManager.Controls.RecordView
+{
+    /// <summary>
+    /// Interaction logic for RecordViewControl.xaml
+    /// </summary>
+    public partial class RecordViewControl : UserControl
+    {
+        public RecordViewControl()
+        {
+            InitializeComponent();
+        }
+
+        private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            DataRecord? record = DataContext as DataRecord;
+        }
+
+        /// <summary>
+        /// Asks for confirmation before moving the record to the trash; does nothing when the data
+        /// context is not a DataRecord.
+        /// </summary>
+        private async void RecordViewToolbarControl_onDeleteClicked(object sender, EventArgs e)
+        {
+            if (DataContext is DataRecord record == false)
+            {
+                return;
+            }
+
+            // The {{ITEM_NAME}} placeholder in the resource text is replaced by the record's name.
+            string message = Properties.Resources.QuestionDeleteItem.Replace("{{ITEM_NAME}}", record.itemName);
+            if( MessageBoxResult.Yes == MessageBox.Show(message, Properties.Resources.AppTitle, MessageBoxButton.YesNo, MessageBoxImage.Question))
+            {
+                await DataCenter.dataCenter.actionMoveRecordToTrashAsync(record);
+            }
+        }
+
+        private void RecordViewToolbarControl_onDuplicateClicked(object sender, EventArgs e)
+        {
+        }
+
+        private async void RecordViewToolbarControl_onEditClicked(object? sender, EventArgs e)
+        {
+            // When the context is not a DataRecord, null is passed on.
+            await DataCenter.dataCenter.actionEditRecordAsync(this.DataContext as DataRecord);
+        }
+
+        private void RecordViewToolbarControl_onFavoritesClicked(object sender, EventArgs e)
+        {
+        }
+
+        private void RecordViewToolbarControl_onOpenInNewWindowClicked(object sender, EventArgs e)
+        {
+        }
+
+        private void RecordViewToolbarControl_onShowHistoryClicked(object sender, EventArgs e)
+        {
+            // Owned by the main window, so it stays above it and closes with it.
+            HistoryWindow window = new HistoryWindow() { Owner = Application.Current.MainWindow };
+            window.viewModel.dataRecord = this.DataContext as DataRecord;
+            // Show rather than ShowDialog keeps the history window modeless.
+            window.Show();
+        }
+    }
+}
