@@ -118,6 +118,7 @@ public class Resources {
     public static string label_NewPassword { get { return ResourceManager.GetString("label_NewPassword", resourceCulture); } }
     public static string label_Notes { get { return ResourceManager.GetString("label_Notes", resourceCulture); } }
     public static string label_Password { get { return ResourceManager.GetString("label_Password", resourceCulture); } }
+    public static string label_ParentFolder { get { return ResourceManager.GetString("label_ParentFolder", resourceCulture); } }
     public static string label_Path { get { return ResourceManager.GetString("label_Path", resourceCulture); } }
     public static string label_Required { get { return ResourceManager.GetString("label_Required", resourceCulture); } }
     public static string label_Section { get { return ResourceManager.GetString("label_Section", resourceCulture); } }
@@ -148,6 +149,8 @@ public class Resources {
     public static string menu_Tools_PassGenerator { get { return ResourceManager.GetString("menu_Tools_PassGenerator", resourceCulture); } }
     public static string menu_Tools_Settings { get { return ResourceManager.GetString("menu_Tools_Settings", resourceCulture); } }
     public static string message_ActivationComplete { get { return ResourceManager.GetString("message_ActivationComplete", resourceCulture); } }
+    public static string message_ActiovationKey { get { return ResourceManager.GetString("message_ActiovationKey", resourceCulture); } }
+    public static string message_trial_expired_to_use_continue_need_purchase { get { return ResourceManager.GetString("message_trial_expired_to_use_continue_need_purchase", resourceCulture); } }
     /// <summary>
     /// Some keys use a prefix style and others do not; the lookup key is always exactly the
     /// property name as written, including its case.

@@ -287,7 +287,7 @@ namespace PasswordManager.Services
             return true;
         }//executeSqlTransaction
 
-        public DataTable executeSqlSelect(string sqlStr, System.Collections.Specialized.NameValueCollection sqlParams)
+        public DataTable executeSqlSelect(string sqlStr, System.Collections.Specialized.NameValueCollection sqlParams = null)
         {
             try
             {

@@ -1,6 +1,4 @@
-using PasswordManager.Controls.Resources;
 using PasswordManager.Data;
-using PasswordManager.Shared;
 using System.Windows;
 using System.Windows.Controls;
 

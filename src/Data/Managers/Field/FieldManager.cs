@@ -1,4 +1,3 @@
-using PasswordManager.Data.DataObjects;
 using PasswordManager.Data.Repositories;
 using System;
 using System.Threading.Tasks;

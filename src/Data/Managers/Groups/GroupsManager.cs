@@ -1,4 +1,3 @@
-using PasswordManager.Data.DataObjects;
 using PasswordManager.Data.Managers.Records;
 using PasswordManager.Data.Repositories;
 using System;

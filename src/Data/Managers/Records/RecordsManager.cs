@@ -1,9 +1,7 @@
 using PasswordManager.Converters;
-using PasswordManager.Data.DataObjects;
 using PasswordManager.Data.Managers.Field;
 using PasswordManager.Data.Repositories;
 using PasswordManager.Services;
-using PasswordManager.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,4 +1,3 @@
-using PasswordManager.Data.DataObjects;
 using PasswordManager.Data.Repositories;
 using System.Linq;
 using System.Threading.Tasks;
