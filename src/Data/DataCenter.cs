@@ -510,9 +510,29 @@ namespace PasswordManager.Data
             recordWindow.Owner = System.Windows.Application.Current.MainWindow;
             if (!recordWindow.ShowDialog().Value) { return; }
 
-            var newRecord = await RecordsManager.newRecordAsync(parentGroup, recordWindow.viewModel.dataRecord.itemName, recordWindow.viewModel.dataRecord.recordType);
-            newRecord.recordNotes = recordWindow.viewModel.dataRecord.recordNotes;
-            foreach (var dataSection in recordWindow.viewModel.dataRecord.recordSections)
+            var newRecord = await storeNewRecordAsync(parentGroup, recordWindow.viewModel.dataRecord);
+
+            // The hash is captured to find the new record in the rebuilt list. If the filter hides
+            // the record, the selection is left unchanged.
+            string newRecordHash = newRecord.itemHash;
+            await generatePasswordList();
+            var addedRecord = passwordItems.FirstOrDefault((x) => x.itemHash == newRecordHash);
+            if (null != addedRecord)
+            {
+                selectedRecord = addedRecord;
+            }
+        }
+
+        /// <summary>
+        /// Writes the record filled in the new-record window into parentGroup, with its notes,
+        /// sections, fields and files.
+        /// </summary>
+        internal static async Task<DataRecord> storeNewRecordAsync(DataGroup parentGroup, DataRecord filledRecord)
+        {
+            var newRecord = await RecordsManager.newRecordAsync(parentGroup, filledRecord.itemName, filledRecord.recordType);
+            newRecord.recordNotes = filledRecord.recordNotes;
+            await newRecord.writeChangesAsync();
+            foreach (var dataSection in filledRecord.recordSections)
             {
                 var newSection = await RecordsManager.newSectionAsync(newRecord, dataSection.sectionName);
                 foreach (var dataField in dataSection.sectionFields)
@@ -527,16 +547,7 @@ namespace PasswordManager.Data
                     }
                 }
             }
-
-            // The hash is captured to find the new record in the rebuilt list. If the filter hides
-            // the record, the selection is left unchanged.
-            string newRecordHash = newRecord.itemHash;
-            await generatePasswordList();
-            var addedRecord = passwordItems.FirstOrDefault((x) => x.itemHash == newRecordHash);
-            if (null != addedRecord)
-            {
-                selectedRecord = addedRecord;
-            }
+            return newRecord;
         }
 
         public async Task actionMoveRecordToTrashAsync(DataRecord dataRecord)

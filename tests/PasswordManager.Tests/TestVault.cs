@@ -1,5 +1,6 @@
 using System.Runtime.CompilerServices;
 using PasswordManager.Data;
+using PasswordManager.Data.Repositories;
 using PasswordManager.Services;
 using Xunit;
 
@@ -54,13 +55,45 @@ public static class TestVault
     public static async Task<DataGroup> reloadAsync()
     {
         DataGroup library = new DataGroup();
-        foreach (DataGroup category in await Data.Repositories.GroupsRepos.itemsByGroup(null))
+        foreach (DataGroup category in await GroupsRepos.itemsByGroup(null))
         {
             DataCategory dataCategory = DataCategory.fromGroup(category);
             library.subItems.Add(dataCategory);
-            await dataCategory.loadGroupAsync();
+            await loadGroupAsync(dataCategory);
         }
         DataCenter.dataCenter.mainLibrary = library;
         return library;
+    }
+
+    /// <summary>
+    /// The steps of DataGroup.loadGroupAsync and DataRecord.loadFromDbAsync, which name MessageBox
+    /// and so cannot run here.
+    /// </summary>
+    static async Task loadGroupAsync(DataGroup group)
+    {
+        foreach (DataGroup subGroup in await GroupsRepos.itemsByGroup(group))
+        {
+            group.subItems.Add(subGroup);
+            await loadGroupAsync(subGroup);
+        }
+        foreach (DataRecord record in await RecordsRepos.actualRecords(group))
+        {
+            group.recordItems.Add(record);
+            record.dataGroup = group;
+            foreach (DataSection section in await SectionsRepos.itemsAll(record))
+            {
+                record.recordSections.Add(section);
+                section.dataRecord = record;
+                foreach (DataField field in await FieldsRepos.itemsBySection(section))
+                {
+                    section.sectionFields.Add(field);
+                    field.dataSection = section;
+                    if (field.isBinaryFile && Guid.Empty != new Guid(field.fieldValue))
+                    {
+                        field.dataFile = await FilesRepos.itemDescriptionById(new Guid(field.fieldValue));
+                    }
+                }
+            }
+        }
     }
 }
