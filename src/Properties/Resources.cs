@@ -102,6 +102,7 @@ public class Resources {
     /// </summary>
     public static string label_Ambiguous { get { return ResourceManager.GetString("label_Ambiguous", resourceCulture); } }
     public static string label_AmbiguousSet { get { return ResourceManager.GetString("label_AmbiguousSet", resourceCulture); } }
+    public static string label_Backups { get { return ResourceManager.GetString("label_Backups", resourceCulture); } }
     public static string label_Brackets { get { return ResourceManager.GetString("label_Brackets", resourceCulture); } }
     public static string label_BracketsSet { get { return ResourceManager.GetString("label_BracketsSet", resourceCulture); } }
     public static string label_ConfirmPassword { get { return ResourceManager.GetString("label_ConfirmPassword", resourceCulture); } }
@@ -125,6 +126,7 @@ public class Resources {
     public static string label_Special { get { return ResourceManager.GetString("label_Special", resourceCulture); } }
     public static string label_SpecialSet { get { return ResourceManager.GetString("label_SpecialSet", resourceCulture); } }
     public static string label_TemplateName { get { return ResourceManager.GetString("label_TemplateName", resourceCulture); } }
+    public static string label_Templates { get { return ResourceManager.GetString("label_Templates", resourceCulture); } }
     public static string label_Type { get { return ResourceManager.GetString("label_Type", resourceCulture); } }
     public static string label_Uppercase { get { return ResourceManager.GetString("label_Uppercase", resourceCulture); } }
     public static string label_UppercaseSet { get { return ResourceManager.GetString("label_UppercaseSet", resourceCulture); } }
