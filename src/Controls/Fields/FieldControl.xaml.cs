@@ -29,7 +29,9 @@ public partial class FieldControl : UserControl
 
 	private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
 	{
-		viewModel.setData(this.DataContext as DataField);
+		// A list that drops this item's container hands it a placeholder DataContext that is no
+		// DataField; that change is skipped.
+		if (this.DataContext is DataField dataField) viewModel.setData(dataField);
 	}
 
 	private void UserControl_MouseEnter(object sender, MouseEventArgs e)
