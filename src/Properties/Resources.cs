@@ -130,6 +130,7 @@ public class Resources {
     public static string label_UppercaseSet { get { return ResourceManager.GetString("label_UppercaseSet", resourceCulture); } }
     public static string label_Value { get { return ResourceManager.GetString("label_Value", resourceCulture); } }
     public static string label_Values { get { return ResourceManager.GetString("label_Values", resourceCulture); } }
+    public static string label_Version { get { return ResourceManager.GetString("label_Version", resourceCulture); } }
     public static string menu_AddFavorites { get { return ResourceManager.GetString("menu_AddFavorites", resourceCulture); } }
     public static string menu_AddFolder { get { return ResourceManager.GetString("menu_AddFolder", resourceCulture); } }
     public static string menu_AddItem { get { return ResourceManager.GetString("menu_AddItem", resourceCulture); } }
