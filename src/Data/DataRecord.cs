@@ -249,10 +249,19 @@ namespace PasswordManager.Data
 					}
 					catch ( Exception loadException )
 					{
-						MessageBox.Show(loadException.Message);
+						showLoadError(loadException);
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// Kept out of loadFromDbAsync so that loading names no window type until an error is
+		/// shown.
+		/// </summary>
+		private static void showLoadError(Exception loadException)
+		{
+			MessageBox.Show(loadException.Message);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using PasswordManager.Data;
+using PasswordManager.Data.Managers.Records;
 using PasswordManager.Windows;
 using System;
 using System.Windows;
@@ -40,8 +41,29 @@ namespace PasswordManager.Controls.RecordView
             }
         }
 
-        private void RecordViewToolbarControl_onDuplicateClicked(object sender, EventArgs e)
+        /// <summary>
+        /// Copies the record into its folder behind the same trial check as a new record, then
+        /// selects the copy in the list by its own hash.
+        /// </summary>
+        private async void RecordViewToolbarControl_onDuplicateClicked(object sender, EventArgs e)
         {
+            if (DataContext is DataRecord record == false)
+            {
+                return;
+            }
+            if (!await DataCenter.dataCenter.showTrialWindow())
+            {
+                return;
+            }
+
+            DataRecord copyRecord = await RecordsManager.duplicateRecordAsync(record);
+            string copyRecordHash = copyRecord.itemHash;
+            await DataCenter.dataCenter.generatePasswordList();
+            DataRecord? addedRecord = DataCenter.dataCenter.passwordItems.FirstOrDefault((x) => x.itemHash == copyRecordHash);
+            if (null != addedRecord)
+            {
+                DataCenter.dataCenter.selectedRecord = addedRecord;
+            }
         }
 
         private async void RecordViewToolbarControl_onEditClicked(object? sender, EventArgs e)
@@ -56,6 +78,22 @@ namespace PasswordManager.Controls.RecordView
 
         private void RecordViewToolbarControl_onOpenInNewWindowClicked(object sender, EventArgs e)
         {
+            if (DataContext is DataRecord record == false)
+            {
+                return;
+            }
+
+            // Owned by the main window and modeless, as the history window is.
+            Window window = new Window()
+            {
+                Owner = Application.Current.MainWindow,
+                Title = record.itemName,
+                Content = new RecordViewControl() { DataContext = record },
+                Width = 480,
+                Height = 600,
+                WindowStartupLocation = WindowStartupLocation.CenterOwner
+            };
+            window.Show();
         }
 
         private void RecordViewToolbarControl_onShowHistoryClicked(object sender, EventArgs e)

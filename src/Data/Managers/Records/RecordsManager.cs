@@ -82,6 +82,41 @@ namespace PasswordManager.Data.Managers.Records
             }
             return dataRecord;
         }
+        /// <summary>
+        /// Copies a record into its own folder as a new record with its own id and hash: name,
+        /// notes, sections in their order, fields, and each attached file under a new file id.
+        /// The source record is left as it is.
+        /// </summary>
+        public static async Task<DataRecord> duplicateRecordAsync(DataRecord sourceRecord)
+        {
+            var copyRecord = await newRecordAsync(sourceRecord.dataGroup, sourceRecord.itemName, sourceRecord.recordType);
+            copyRecord.recordNotes = sourceRecord.recordNotes;
+            await RecordsRepos.updateItem(copyRecord);
+            foreach (var dataSection in sourceRecord.recordSections.OrderBy(x => x.sectionOrder))
+            {
+                var copySection = await newSectionAsync(copyRecord, dataSection.sectionName);
+                foreach (var dataField in dataSection.sectionFields)
+                {
+                    // A file field holds its file id as its value, so the copy gets its own file
+                    // with the same bytes and points at it.
+                    string fieldValue = dataField.fieldValue;
+                    DataFile? copyFile = null;
+                    if (dataField.isBinaryFile && Guid.Empty != dataField.dataFile.fileId)
+                    {
+                        copyFile = await FilesRepos.itemById(dataField.dataFile.fileId);
+                        copyFile.fileId = Guid.NewGuid();
+                        await FilesRepos.insertItem(copyFile);
+                        fieldValue = copyFile.fileId.ToString();
+                    }
+                    var copyField = await FieldManager.newFieldAsync(copySection, dataField.fieldName, dataField.fieldType, fieldValue, dataField.fieldDescription, dataField.isRequired, dataField.templateFieldId);
+                    if (copyFile != null)
+                    {
+                        copyField.dataFile = await FilesRepos.itemDescriptionById(copyFile.fileId);
+                    }
+                }
+            }
+            return copyRecord;
+        }
         public static async Task moveRecordAsync(DataRecord dataRecord, DataGroup targetGroup)
         {
             if (dataRecord == null)
