@@ -59,41 +59,9 @@ public static class TestVault
         {
             DataCategory dataCategory = DataCategory.fromGroup(category);
             library.subItems.Add(dataCategory);
-            await loadGroupAsync(dataCategory);
+            await dataCategory.loadGroupAsync();
         }
         DataCenter.dataCenter.mainLibrary = library;
         return library;
-    }
-
-    /// <summary>
-    /// The steps of DataGroup.loadGroupAsync and DataRecord.loadFromDbAsync, which name MessageBox
-    /// and so cannot run here.
-    /// </summary>
-    static async Task loadGroupAsync(DataGroup group)
-    {
-        foreach (DataGroup subGroup in await GroupsRepos.itemsByGroup(group))
-        {
-            group.subItems.Add(subGroup);
-            await loadGroupAsync(subGroup);
-        }
-        foreach (DataRecord record in await RecordsRepos.actualRecords(group))
-        {
-            group.recordItems.Add(record);
-            record.dataGroup = group;
-            foreach (DataSection section in await SectionsRepos.itemsAll(record))
-            {
-                record.recordSections.Add(section);
-                section.dataRecord = record;
-                foreach (DataField field in await FieldsRepos.itemsBySection(section))
-                {
-                    section.sectionFields.Add(field);
-                    field.dataSection = section;
-                    if (field.isBinaryFile && Guid.Empty != new Guid(field.fieldValue))
-                    {
-                        field.dataFile = await FilesRepos.itemDescriptionById(new Guid(field.fieldValue));
-                    }
-                }
-            }
-        }
     }
 }

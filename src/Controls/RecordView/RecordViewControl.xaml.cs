@@ -28,7 +28,7 @@ namespace PasswordManager.Controls.RecordView
         /// </summary>
         private async void RecordViewToolbarControl_onDeleteClicked(object sender, EventArgs e)
         {
-            if (DataContext is DataRecord record == false)
+            if (DataContext is not DataRecord record)
             {
                 return;
             }
@@ -47,7 +47,7 @@ namespace PasswordManager.Controls.RecordView
         /// </summary>
         private async void RecordViewToolbarControl_onDuplicateClicked(object sender, EventArgs e)
         {
-            if (DataContext is DataRecord record == false)
+            if (DataContext is not DataRecord record)
             {
                 return;
             }
@@ -78,7 +78,7 @@ namespace PasswordManager.Controls.RecordView
 
         private void RecordViewToolbarControl_onOpenInNewWindowClicked(object sender, EventArgs e)
         {
-            if (DataContext is DataRecord record == false)
+            if (DataContext is not DataRecord record)
             {
                 return;
             }
