@@ -692,11 +692,10 @@ namespace PasswordManager.Data
         }
 
         /// <summary>
-        /// Returns true if licensed, or if fewer than 10 records are active. Otherwise the trial
-        /// window decides: accepting it opens key entry, and the result follows a fresh license
-        /// check.
+        /// Returns true if licensed, or if adding recordsToAdd keeps the vault within the trial's
+        /// 10 active records. Names no WPF type, so a test can run it.
         /// </summary>
-        public async Task<bool> showTrialWindow()
+        public async Task<bool> trialAllowsRecordsAsync(int recordsToAdd)
         {
             if (await LicenseHelper.checkLicenseAsync())
             {
@@ -704,7 +703,17 @@ namespace PasswordManager.Data
             }
 
             int activeRecordsCount = await RecordsRepos.itemsActiveCount();
-            if (10 > activeRecordsCount)
+            return 10 >= activeRecordsCount + recordsToAdd;
+        }
+
+        /// <summary>
+        /// Returns true if the trial rule allows adding recordsToAdd records (1 for a new record).
+        /// Otherwise the trial window decides: accepting it opens key entry, and the result follows
+        /// a fresh license check.
+        /// </summary>
+        public async Task<bool> showTrialWindow(int recordsToAdd = 1)
+        {
+            if (await trialAllowsRecordsAsync(recordsToAdd))
             {
                 return true;
             }
