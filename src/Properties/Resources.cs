@@ -141,6 +141,7 @@ public class Resources {
     public static string menu_EditItem { get { return ResourceManager.GetString("menu_EditItem", resourceCulture); } }
     public static string menu_File { get { return ResourceManager.GetString("menu_File", resourceCulture); } }
     public static string menu_File_Exit { get { return ResourceManager.GetString("menu_File_Exit", resourceCulture); } }
+    public static string menu_File_Import { get { return ResourceManager.GetString("menu_File_Import", resourceCulture); } }
     public static string menu_File_Lock { get { return ResourceManager.GetString("menu_File_Lock", resourceCulture); } }
     public static string menu_Help { get { return ResourceManager.GetString("menu_Help", resourceCulture); } }
     public static string menu_Help_About { get { return ResourceManager.GetString("menu_Help_About", resourceCulture); } }
