@@ -363,7 +363,8 @@ namespace PasswordManager.Controls
             isRecordPressed = false;
             if (null != pendingRecordItem)
             {
-                listRecords.SelectedItem = pendingRecordItem.DataContext;
+                listRecords.UnselectAll();
+                pendingRecordItem.IsSelected = true;
                 pendingRecordItem = null;
             }
         }
