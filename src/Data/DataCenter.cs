@@ -640,33 +640,7 @@ namespace PasswordManager.Data
 
             if (editResult.GetValueOrDefault())
             {
-                // The old version is marked archived before it leaves the folder's list.
-                currentVersion.isArchive = true;
-                await RecordsRepos.updateItem(currentVersion);
-                int recordIndex = currentVersion.dataGroup.recordItems.IndexOf(currentVersion);
-                // Inserting before removing keeps the new version at the old version's position.
-                currentVersion.dataGroup.recordItems.Insert(recordIndex, newVersionOfRecord);
-                currentVersion.dataGroup.recordItems.Remove(currentVersion);
-                newVersionOfRecord.dataGroup = currentVersion.dataGroup;
-                currentVersion.dataGroup = null;
-
-                // The dialog was initialised with newVersionOfRecord, and saving clears its draft
-                // flag.
-                recordWindow.viewModel.dataRecord.isDraft = false;
-                await RecordsRepos.updateItem(recordWindow.viewModel.dataRecord);
-                foreach (var dataSection in recordWindow.viewModel.dataRecord.recordSections)
-                {
-                    await SectionsRepos.insertOrUpdate(dataSection);
-                    foreach (var dataField in dataSection.sectionFields)
-                    {
-                        await FieldsRepos.insertOrUpdate(dataField);
-                        if (dataField.isBinaryFile && dataField.dataFile.fileBytes != null && dataField.dataFile.fileBytes.Length != 0)
-                        {
-                            await FilesRepos.insertItem(dataField.dataFile);
-                            dataField.dataFile = await FilesRepos.itemDescriptionById(dataField.dataFile.fileId);
-                        }
-                    }
-                }
+                await saveRecordVersionAsync(currentVersion, newVersionOfRecord);
 
                 await generatePasswordList();
                 // Falls back to the new version when no record in the rebuilt list carries the old
@@ -679,6 +653,40 @@ namespace PasswordManager.Data
             await RecordsManager.deleteRecordAsync(newVersionOfRecord);
             reselectRecord(currentVersion);
             return false;
+        }
+
+        /// <summary>
+        /// The save steps of actionEditRecordAsync once the dialog returns true: archives the old
+        /// version and writes the edited new version in its place.
+        /// </summary>
+        internal static async Task saveRecordVersionAsync(DataRecord currentVersion, DataRecord newVersionOfRecord)
+        {
+            // The old version is marked archived before it leaves the folder's list.
+            currentVersion.isArchive = true;
+            await RecordsRepos.updateItem(currentVersion);
+            int recordIndex = currentVersion.dataGroup.recordItems.IndexOf(currentVersion);
+            // Inserting before removing keeps the new version at the old version's position.
+            currentVersion.dataGroup.recordItems.Insert(recordIndex, newVersionOfRecord);
+            currentVersion.dataGroup.recordItems.Remove(currentVersion);
+            newVersionOfRecord.dataGroup = currentVersion.dataGroup;
+            currentVersion.dataGroup = null;
+
+            // The dialog edited newVersionOfRecord in place, and saving clears its draft flag.
+            newVersionOfRecord.isDraft = false;
+            await RecordsRepos.updateItem(newVersionOfRecord);
+            foreach (var dataSection in newVersionOfRecord.recordSections)
+            {
+                await SectionsRepos.insertOrUpdate(dataSection);
+                foreach (var dataField in dataSection.sectionFields)
+                {
+                    await FieldsRepos.insertOrUpdate(dataField);
+                    if (dataField.isBinaryFile && dataField.dataFile.fileBytes != null && dataField.dataFile.fileBytes.Length != 0)
+                    {
+                        await FilesRepos.insertItem(dataField.dataFile);
+                        dataField.dataFile = await FilesRepos.itemDescriptionById(dataField.dataFile.fileId);
+                    }
+                }
+            }
         }
 
         /// <summary>

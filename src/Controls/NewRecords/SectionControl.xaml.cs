@@ -1,4 +1,5 @@
 using PasswordManager.Data;
+using PasswordManager.Data.Managers.Field;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -84,7 +85,7 @@ namespace PasswordManager.Controls.NewRecords
         /// </summary>
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The id of the field to delete.</param>
-        private void fieldControl_onDeleteField(object sender, Guid e)
+        private async void fieldControl_onDeleteField(object sender, Guid e)
         {
             DataSection section = DataContext as DataSection;
             if (section == null)
@@ -99,8 +100,9 @@ namespace PasswordManager.Controls.NewRecords
                 return;
             }
 
-            section.sectionFields.Remove(dataField);
-
+            // The row goes too, so a field removed while editing stays removed once saved; a new
+            // form's field has no row yet.
+            await FieldManager.deleteFieldAsync(dataField);
         }
         #endregion
 

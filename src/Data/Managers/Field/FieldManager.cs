@@ -5,8 +5,8 @@ using System.Threading.Tasks;
 namespace PasswordManager.Data.Managers.Field
 {
     /// <summary>
-    /// Creates and deletes record fields, keeping the database and the section's field list in
-    /// step.
+    /// Creates and deletes record fields and deletes sections, keeping the database and the
+    /// in-memory lists in step.
     /// </summary>
     public class FieldManager
     {
@@ -16,6 +16,20 @@ namespace PasswordManager.Data.Managers.Field
             dataField.dataSection.sectionFields.Remove(dataField);
             dataField.dataSection = null;
             dataField = null;
+        }
+        /// <summary>
+        /// Deletes the section's fields before its row, then detaches it from its record's list.
+        /// </summary>
+        public static async Task deleteSectionAsync(DataSection dataSection)
+        {
+            // Iterates over a copy because deleteFieldAsync removes each field from sectionFields.
+            foreach (var dataField in dataSection.sectionFields.ToList())
+            {
+                await deleteFieldAsync(dataField);
+            }
+            await SectionsRepos.deleteItem(dataSection.sectionId);
+            dataSection.dataRecord.recordSections.Remove(dataSection);
+            dataSection.dataRecord = null;
         }
         public static async Task<DataField> newFieldAsync(DataSection dataSection, string fieldName, string fieldType = "TEXT", string fieldValue = "", string fieldDescription = "", bool isRequired = false, Guid? templateFieldId = null)
         {
