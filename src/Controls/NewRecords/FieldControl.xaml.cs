@@ -105,7 +105,12 @@ namespace PasswordManager.Controls.NewRecords
         private void textValue_TextChanged(object sender, TextChangedEventArgs e)
         {
             // Validation reads dataField.fieldValue, so its result depends on the binding having
-            // already pushed the typed text into the field.
+            // already pushed the typed text into the field. A removed field's control loses its
+            // field, and its boxes clear with it: nothing is left to validate.
+            if (controlModel.dataField == null)
+            {
+                return;
+            }
             controlModel.validateValue();
         }
 

@@ -119,6 +119,50 @@ namespace PasswordManager.Controls.NewRecords
 
         #endregion
 
+        #region [Sections]
+
+        /// <summary>
+        /// Adds an empty section. The record is written only on OK, so until then the section
+        /// lives in the record's list and in the displayed one.
+        /// </summary>
+        private void sectionsList_onSectionCreate(object sender, EventArgs e)
+        {
+            if (DataContext is not NewRecordFromTemplateViewModel model)
+            {
+                return;
+            }
+
+            DataSection section = new DataSection()
+            {
+                dataRecord = model.dataRecord,
+                sectionId = Guid.NewGuid(),
+                sectionName = Properties.Resources.label_Section
+            };
+            model.dataRecord.recordSections.Add(section);
+            model.currentOtherSections.Add(section);
+        }
+
+        /// <summary>
+        /// Removes the section from both lists; it has no row yet.
+        /// </summary>
+        private void sectionsList_onSectionDelete(object sender, Guid sectionId)
+        {
+            if (DataContext is not NewRecordFromTemplateViewModel model)
+            {
+                return;
+            }
+
+            DataSection? section = model.currentOtherSections.FirstOrDefault(x => x.sectionId == sectionId);
+            if (section == null)
+            {
+                return;
+            }
+            model.dataRecord.recordSections.Remove(section);
+            model.currentOtherSections.Remove(section);
+        }
+
+        #endregion
+
         #endregion
 
     }

@@ -24,9 +24,10 @@ public partial class ValueFieldControl : UserControl
 
 	private async void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
 	{
-		// The DataContext must be a DataField, because showHideControlAsync dereferences
-		// dataField.
+		// showHideControlAsync dereferences dataField; a removed field's control gets no DataField
+		// and keeps its editors as they are.
 		viewModel.dataField = this.DataContext as DataField;
+		if (viewModel.dataField == null) return;
 		await showHideControlAsync();
 	}
 
@@ -68,6 +69,8 @@ public partial class ValueFieldControl : UserControl
 
 	private void field_onChanged(object sender, EventArgs e)
 	{
+		// The text box of a removed field clears once its field is gone.
+		if (viewModel.dataField == null) return;
 		viewModel.validateValue();
 	}
 
