@@ -304,6 +304,7 @@ namespace PasswordManager.Controls
 
         private void createNew_Clicked(object sender, MouseButtonEventArgs e)
         {
+            viewModel.generateNewDatabasePath();
             mainTab.SelectedIndex = 2;
             viewModel.errorCreating = "";
             passwordFirst.Focus();

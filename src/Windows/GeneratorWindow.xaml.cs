@@ -167,6 +167,7 @@ namespace PasswordManager.Windows
             }
 
             private string _genPassword = "";
+            [JsonIgnore]
             public string genPassword
             {
                 get => _genPassword;
