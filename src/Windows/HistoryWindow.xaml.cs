@@ -115,7 +115,8 @@ namespace PasswordManager.Windows
             /// </summary>
             private async Task getHistoryItems()
             {
-                List<DataRecord> archivedRecords = await RecordsRepos.historyRecords(dataRecord!);
+                // A record that was never edited has no originalId, and no history but itself.
+                List<DataRecord> archivedRecords = dataRecord!.originalId != Guid.Empty ? await RecordsRepos.historyRecords(dataRecord!) : new();
                 historyItems = new();
                 if (dataRecord!.originalId != Guid.Empty)
                 {

@@ -113,6 +113,8 @@ namespace PasswordManager.Controls.NewRecords
         /// </summary>
         private void Border_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
+            // Placed on its border, the menu takes the section as its DataContext, as on a right click.
+            ((sender as Border).ContextMenu).PlacementTarget = sender as Border;
             ((sender as Border).ContextMenu).IsOpen = true;
         }
     }

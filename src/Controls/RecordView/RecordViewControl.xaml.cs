@@ -2,6 +2,7 @@ using PasswordManager.Data;
 using PasswordManager.Data.Managers.Records;
 using PasswordManager.Windows;
 using System;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -93,6 +94,14 @@ namespace PasswordManager.Controls.RecordView
                 Height = 600,
                 WindowStartupLocation = WindowStartupLocation.CenterOwner
             };
+            // An edit archives the record and a delete trashes it: the window then closes, so its
+            // toolbar never acts on a version that has left the folder.
+            PropertyChangedEventHandler closeWhenGone = (s, args) =>
+            {
+                if (record.isArchive || record.isDeleted) window.Close();
+            };
+            record.PropertyChanged += closeWhenGone;
+            window.Closed += (s, args) => record.PropertyChanged -= closeWhenGone;
             window.Show();
         }
 
