@@ -116,10 +116,11 @@ namespace PasswordManager.Windows
             private async Task getHistoryItems()
             {
                 // A record that was never edited has no originalId, and no history but itself.
-                List<DataRecord> archivedRecords = dataRecord!.originalId != Guid.Empty ? await RecordsRepos.historyRecords(dataRecord!) : new();
+                List<DataRecord> archivedRecords = new();
                 historyItems = new();
                 if (dataRecord!.originalId != Guid.Empty)
                 {
+                    archivedRecords = await RecordsRepos.historyRecords(dataRecord!);
                     DataRecord? originalRecord = await RecordsRepos.itemById(dataRecord!.originalId);
                     if (null != originalRecord) historyItems.Add(originalRecord);
                 }
