@@ -91,7 +91,7 @@ namespace PasswordManager.Data.Managers.Records
         {
             var copyRecord = await newRecordAsync(sourceRecord.dataGroup, sourceRecord.itemName, sourceRecord.recordType);
             copyRecord.recordNotes = sourceRecord.recordNotes;
-            await RecordsRepos.updateItem(copyRecord);
+            await copyRecord.writeChangesAsync();
             foreach (var dataSection in sourceRecord.recordSections.OrderBy(x => x.sectionOrder))
             {
                 var copySection = await newSectionAsync(copyRecord, dataSection.sectionName);
