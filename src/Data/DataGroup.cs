@@ -172,7 +172,8 @@ namespace PasswordManager.Data
 							{
 								if ( fieldItem.isBinaryFile )
 								{
-									Guid fileGuid = new Guid(fieldItem.fieldValue);
+									// An empty value means no file is attached.
+									Guid fileGuid = ( "" == fieldItem.fieldValue ) ? Guid.Empty : new Guid(fieldItem.fieldValue);
 									if ( Guid.Empty != fileGuid )
 									{
 										fieldItem.dataFile = await FilesRepos.itemDescriptionById(new Guid(fieldItem.fieldValue));

@@ -237,10 +237,10 @@ namespace PasswordManager.Data
 					{
 						if ( fieldItem.isBinaryFile )
 						{
-							// A binary-file field stores the file id as its value; an empty id
-							// means no file is attached, and non-GUID text throws into the catch
+							// A binary-file field stores the file id as its value; an empty value or
+							// id means no file is attached, and non-GUID text throws into the catch
 							// below.
-							Guid fileGuid = new Guid(fieldItem.fieldValue);
+							Guid fileGuid = ( "" == fieldItem.fieldValue ) ? Guid.Empty : new Guid(fieldItem.fieldValue);
 							if ( Guid.Empty != fileGuid )
 							{
 								fieldItem.dataFile = await FilesRepos.itemDescriptionById(new Guid(fieldItem.fieldValue));

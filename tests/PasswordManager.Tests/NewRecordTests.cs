@@ -17,6 +17,7 @@ public class NewRecordTests
         DataTemplateSection extra = await TemplatesManager.newSectionAsync(template, "Extra");
         await TemplatesManager.newFieldAsync(extra, "PIN", "PASSWORD");
         await TemplatesManager.newFieldAsync(extra, "Scan", "BINARY_FILE");
+        await TemplatesManager.newFieldAsync(extra, "Back", "BINARY_FILE");
 
         // What the new-record window fills in.
         DataRecord filled = new DataRecord { dataGroup = folder };
@@ -39,5 +40,7 @@ public class NewRecordTests
         Assert.Equal(("PIN", "PASSWORD", "1234"), (extraFields[0].fieldName, extraFields[0].fieldType, extraFields[0].fieldValue));
         Assert.Equal(("scan.png", 3L), (extraFields[1].dataFile.fileName, extraFields[1].dataFile.fileSize));
         Assert.Equal([1, 2, 3], (await Data.Repositories.FilesRepos.itemById(extraFields[1].dataFile.fileId)).fileBytes);
+        // A file field saved with no file attached reads back as having none.
+        Assert.Equal(("Back", "", Guid.Empty), (extraFields[2].fieldName, extraFields[2].fieldValue, extraFields[2].dataFile.fileId));
     }
 }
