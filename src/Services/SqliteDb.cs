@@ -223,6 +223,7 @@ namespace PasswordManager.Services
                 {
                 }
 
+                strError = ex.Message;
                 debugError(ex.Message);
                 if (throwOnError) throw new InvalidOperationException(ex.Message, ex);
                 return false;

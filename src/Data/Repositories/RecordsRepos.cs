@@ -196,10 +196,9 @@ public class RecordsRepos
                 sqlParams.Add("@is_archive", dataRecord.isArchive ? "1" : "0");
                 sqlParams.Add("@is_draft", dataRecord.isDraft ? "1" : "0");
                 sqlParams.Add("@item_hash", dataRecord.itemHash);
-                // The result of executeSqlWithParams is ignored, so this method returns true even
-                // when no row matched the id.
-                SqliteDb.mainDb().executeSqlWithParams(sqlStr, sqlParams);
-                return true;
+                // The result of executeSqlWithParams is passed on; it is true even when no row
+                // matched the id.
+                return SqliteDb.mainDb().executeSqlWithParams(sqlStr, sqlParams);
             }
             catch (Exception ex)
             {
@@ -231,8 +230,7 @@ public class RecordsRepos
                 sqlParams.Add("@is_archive", dataRecord.isArchive ? "1" : "0");
                 sqlParams.Add("@is_draft", dataRecord.isDraft ? "1" : "0");
                 sqlParams.Add("@item_hash", dataRecord.itemHash);
-                SqliteDb.mainDb().executeSqlWithParams(sqlStr, sqlParams);
-                return true;
+                return SqliteDb.mainDb().executeSqlWithParams(sqlStr, sqlParams);
             }
             catch (Exception ex)
             {
@@ -263,8 +261,8 @@ public class RecordsRepos
     }
 
     /// <summary>
-    /// Unlike the methods above, this one passes on the boolean result of the database helper and
-    /// has no catch block.
+    /// Unlike deleteItem above, this one passes on the boolean result of the database helper, and
+    /// it has no catch block.
     /// </summary>
     public static Task<bool> updateParent(Guid recordId, Guid parentId)
     {
