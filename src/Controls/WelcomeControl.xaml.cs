@@ -108,11 +108,11 @@ namespace PasswordManager.Controls
         private void newDatabasePathBrowse_Clicked(object sender, RoutedEventArgs e)
         {
             // The chosen file is not created here; creation happens only when Create is pressed.
-            SaveFileDialog ofd = new SaveFileDialog();
-            ofd.Filter = "Secrets Guard File|*.sgrd;";
-            if (ofd.ShowDialog() == true)
+            SaveFileDialog sfd = new SaveFileDialog();
+            sfd.Filter = "Secrets Guard File|*.sgrd;";
+            if (sfd.ShowDialog() == true)
             {
-                viewModel.passwordDbPath = ofd.FileName;
+                viewModel.passwordDbPath = sfd.FileName;
             }
         }
 

@@ -103,10 +103,10 @@ namespace PasswordManager.Data
 
 			foreach ( DataGroup group in subItems.Where(x => x != null) )
 			{
-				DataGroup? isParent = group.parentFor(dataItem);
-				if ( isParent != null )
+				DataGroup? parentGroup = group.parentFor(dataItem);
+				if ( parentGroup != null )
 				{
-					return isParent;
+					return parentGroup;
 				}
 			}
 

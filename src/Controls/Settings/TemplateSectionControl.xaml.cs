@@ -63,7 +63,7 @@ namespace PasswordManager.Controls.Settings
         /// <summary>
         /// Looks the field up by id within this section only; an id not found here is ignored.
         /// </summary>
-        private async void TemplateFieldControl_onDeleteField_1(object sender, Guid fieldId)
+        private async void TemplateFieldControl_onDeleteField(object sender, Guid fieldId)
         {
             // get the field
             DataTemplateField field = (DataContext as DataTemplateSection).sectionFields.FirstOrDefault(x => x.fieldId == fieldId);

@@ -116,10 +116,9 @@ namespace PasswordManager.Data.Repositories
         }
 
         /// <summary>
-        /// The parameter is named fieldId, but the value is a file id. Returns true even when
-        /// nothing was deleted.
+        /// Returns true even when nothing was deleted.
         /// </summary>
-        public static Task<Boolean> deleteItem(Guid fieldId)
+        public static Task<Boolean> deleteItem(Guid fileId)
         {
             return Task.Run(() =>
             {
@@ -127,7 +126,7 @@ namespace PasswordManager.Data.Repositories
                 {
                     string sqlStr = "DELETE FROM `files` WHERE `id`=@id";
                     NameValueCollection sqlParams = new NameValueCollection();
-                    sqlParams.Add("@id", fieldId.ToString());
+                    sqlParams.Add("@id", fileId.ToString());
                     SqliteDb.mainDb().executeSqlWithParams(sqlStr, sqlParams);
                     return true;
                 }

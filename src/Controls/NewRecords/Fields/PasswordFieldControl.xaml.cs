@@ -33,10 +33,10 @@ namespace PasswordManager.Controls.NewRecords.Fields
 			generatorWindow.Owner = Application.Current.MainWindow;
 			var dialogResult = generatorWindow.ShowDialog();
 			if (dialogResult == true) {
-				ValueFieldControl.ViewModel? newViewModel = (this.DataContext as ValueFieldControl.ViewModel);
+				ValueFieldControl.ViewModel? viewModel = (this.DataContext as ValueFieldControl.ViewModel);
 				// This expects a view model with a field to be bound. Focusing the text box then
 				// hides the mask, so the new password is visible.
-				newViewModel!.dataField!.fieldValue = generatorWindow.viewModel.genPassword;
+				viewModel!.dataField!.fieldValue = generatorWindow.viewModel.genPassword;
 				controlText.Focus();
 			}
 		}

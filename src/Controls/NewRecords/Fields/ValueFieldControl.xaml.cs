@@ -34,11 +34,11 @@ public partial class ValueFieldControl : UserControl
 	async Task showHideControlAsync()
 	{
 		var enumValues = new List<string>();
-		DataTemplateField? tempField = await TemplateFieldsRepos.readField(new DataTemplateSection(), viewModel.dataField!.templateFieldId);
-		if (tempField != null && !string.IsNullOrEmpty(tempField.fieldEnums.Trim())) {
+		DataTemplateField? templateField = await TemplateFieldsRepos.readField(new DataTemplateSection(), viewModel.dataField!.templateFieldId);
+		if (templateField != null && !string.IsNullOrEmpty(templateField.fieldEnums.Trim())) {
 			// Variants are comma-separated and trimmed: " Low, Mid ,High" gives "Low", "Mid",
 			// "High"; "a,,b" keeps an empty entry.
-			enumValues = tempField.fieldEnums.Split(',').Select(x => x.Trim()).ToList();
+			enumValues = templateField.fieldEnums.Split(',').Select(x => x.Trim()).ToList();
 		}
 
 		// Exactly one editor stays visible. TEXT with variants becomes a pick list, and any other
@@ -74,7 +74,7 @@ public partial class ValueFieldControl : UserControl
 		viewModel.validateValue();
 	}
 
-	#region ViewMod
+	#region ViewModel
 	public class ViewModel : NotifyBase
 	{
 		DataField? _dataField;

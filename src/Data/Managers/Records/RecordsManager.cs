@@ -74,10 +74,10 @@ namespace PasswordManager.Data.Managers.Records
                 var copySection = await newSectionAsync(dataRecord, dataSection.sectionName);
                 foreach (var dataField in dataSection.sectionFields)
                 {
-                    var res = await PasswordManager.Data.Managers.Field.FieldManager.newFieldAsync(copySection, dataField.fieldName, dataField.fieldType, dataField.fieldValue, dataField.fieldDescription, dataField.isRequired, dataField.templateFieldId);
+                    var copyField = await FieldManager.newFieldAsync(copySection, dataField.fieldName, dataField.fieldType, dataField.fieldValue, dataField.fieldDescription, dataField.isRequired, dataField.templateFieldId);
                     // The file link is set only on the in-memory copy. This method does not pass
                     // it to the repository.
-                    res.dataFile = dataField.dataFile;
+                    copyField.dataFile = dataField.dataFile;
                 }
             }
             return dataRecord;
