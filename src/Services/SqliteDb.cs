@@ -82,7 +82,6 @@ namespace PasswordManager.Services
         {
             try
             {
-                byte[] blobData = new byte[0];
                 strError = "";               
 
                 using SQLiteCommand sQLiteCommand = sqlConnection!.CreateCommand();
@@ -103,9 +102,8 @@ namespace PasswordManager.Services
                 }
 
                 sQLiteDataReader.Close();
-                blobData = ms.ToArray();
 
-                return blobData;
+                return ms.ToArray();
             }
             catch (Exception ex)
             {
@@ -293,8 +291,6 @@ namespace PasswordManager.Services
             try
             {
                 strError = "";
-                DataTable dataTable = new DataTable();
-                DataSet ds;
 
                 using SQLiteCommand sQLiteCommand = sqlConnection!.CreateCommand();
                 sQLiteCommand.CommandText = sqlStr;
@@ -310,11 +306,10 @@ namespace PasswordManager.Services
                 debugQuery(sQLiteCommand);
 
                 using SQLiteDataAdapter sQLiteDataAdapter = new SQLiteDataAdapter(sQLiteCommand);
-                ds = new DataSet();
+                DataSet ds = new DataSet();
                 sQLiteDataAdapter.Fill(ds);
-                dataTable = ds.Tables[0];
 
-                return dataTable;
+                return ds.Tables[0];
             }
             catch (Exception ex)
             {

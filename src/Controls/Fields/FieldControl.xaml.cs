@@ -77,11 +77,10 @@ public partial class FieldControl : UserControl
 
 	private void onShowInLargeTypeSignal(object sender, DataField e)
 	{
-		DataField df = viewModel.dataField;
 		BigPasswordWindow passwordWindow = new BigPasswordWindow();
 		passwordWindow.Owner = Application.Current.MainWindow;
 		// The window gets the plain value as its DataContext.
-		passwordWindow.DataContext = df.fieldValue;
+		passwordWindow.DataContext = viewModel.dataField.fieldValue;
 		passwordWindow.ShowDialog();
 	}
 
@@ -96,8 +95,7 @@ public partial class FieldControl : UserControl
 				Microsoft.Win32.SaveFileDialog saveFileDialog = new();
 				saveFileDialog.FileName = dataFile.fileName;
 				saveFileDialog.DefaultExt = Path.GetExtension(dataFile.fileName);
-				bool? showDialogResult = saveFileDialog.ShowDialog();
-				if (showDialogResult == true) {
+				if (saveFileDialog.ShowDialog() == true) {
 					// An existing file at the chosen path is overwritten.
 					File.WriteAllBytes(saveFileDialog.FileName, dataFile.fileBytes);
 				}

@@ -31,8 +31,7 @@ public partial class FieldPasswordControl : UserControl
 
     private void showContextMenu_Clicked(object sender, RoutedEventArgs e)
     {
-        var b = (sender as Button)!;
-        b.ContextMenu.IsOpen = true;
+        (sender as Button)!.ContextMenu.IsOpen = true;
     }
 
     private void MenuItem_Click(object sender, RoutedEventArgs e)

@@ -19,9 +19,8 @@ public partial class FieldTextControl : UserControl
 
     private void showContextMenu_Clicked(object sender, RoutedEventArgs e)
     {
-        var b = (sender as Button)!;
         // A left click opens the context menu directly, so the menu does not need a right click.
-        b.ContextMenu.IsOpen = true;
+        (sender as Button)!.ContextMenu.IsOpen = true;
     }
 
     private void MenuItem_Click(object sender, RoutedEventArgs e)

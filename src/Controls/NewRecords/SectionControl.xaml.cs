@@ -30,7 +30,7 @@ namespace PasswordManager.Controls.NewRecords
         {
             // The menu item's Tag holds the field type and must be a non-empty string, since its
             // first character is read.
-            string selectedType = ((sender as MenuItem).Tag).ToString();
+            string selectedType = (sender as MenuItem).Tag.ToString();
 
             DataSection section = DataContext as DataSection;
 
@@ -114,8 +114,8 @@ namespace PasswordManager.Controls.NewRecords
         private void Border_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             // Placed on its border, the menu takes the section as its DataContext, as on a right click.
-            ((sender as Border).ContextMenu).PlacementTarget = sender as Border;
-            ((sender as Border).ContextMenu).IsOpen = true;
+            (sender as Border).ContextMenu.PlacementTarget = sender as Border;
+            (sender as Border).ContextMenu.IsOpen = true;
         }
     }
 }

@@ -20,7 +20,6 @@ namespace PasswordManager.Controls.RecordView
 
         private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            DataRecord? record = DataContext as DataRecord;
         }
 
         /// <summary>

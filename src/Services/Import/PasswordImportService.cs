@@ -64,7 +64,7 @@ public static class PasswordImportService {
         // The transaction runs on a worker thread so the caller's thread is not blocked during the
         // database write.
         bool committed = await Task.Run(
-            () => SqliteDb.mainDb().executeSqlTransaction((IReadOnlyList<SqliteStatement>)statements),
+            () => SqliteDb.mainDb().executeSqlTransaction(statements),
             cancellationToken
         );
         // A false result means nothing was committed, and the database error text is attached to

@@ -24,8 +24,7 @@ namespace PasswordManager.Controls.NewRecords.Fields
 			DataField? df = this.DataContext as DataField;
 			OpenFileDialog openFileDialog = new OpenFileDialog();
 			// ShowDialog returns false or null when cancelled, and only true continues.
-			bool? showDialogResult = openFileDialog.ShowDialog();
-			if (showDialogResult == true) {
+			if (openFileDialog.ShowDialog() == true) {
 				DataFile newFile = new DataFile() {
 					fileId = Guid.NewGuid(),
 					fileName = Path.GetFileName(openFileDialog.FileName),

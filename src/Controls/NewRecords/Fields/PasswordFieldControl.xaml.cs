@@ -31,8 +31,7 @@ namespace PasswordManager.Controls.NewRecords.Fields
 		{
 			GeneratorWindow generatorWindow = new GeneratorWindow();
 			generatorWindow.Owner = Application.Current.MainWindow;
-			var dialogResult = generatorWindow.ShowDialog();
-			if (dialogResult == true) {
+			if (generatorWindow.ShowDialog() == true) {
 				ValueFieldControl.ViewModel? viewModel = (this.DataContext as ValueFieldControl.ViewModel);
 				// This expects a view model with a field to be bound. Focusing the text box then
 				// hides the mask, so the new password is visible.
